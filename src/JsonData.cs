@@ -305,12 +305,13 @@ namespace fastJSON {
         /// 序列化 T
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        public void FillObject<T>()
+        /// <returns>the filled T</returns>
+        public T FillObject<T>()
         {
             Type type = typeof(T);
             object obj = Activator.CreateInstance(type);
             FillObject(obj);
-            obj = null;
+            return (T)obj;
         }
         /// <summary>
         /// 容器类全覆盖
@@ -454,6 +455,8 @@ namespace fastJSON {
                         MethodInfo addMethod = listType.GetMethod("Add");
                         var newlist = Activator.CreateInstance(listType);
                         JsonData jsonData = stream.GetObject(field.Name);
+                        if (jsonData == null)
+                            continue;
                         for (int j = 0, jmax = jsonData.Count; j < jmax; j++) {
                             var obj2 = jsonData[j];
                             object newObj = DeserializeListElement(obj2, ItemType);
@@ -473,6 +476,8 @@ namespace fastJSON {
                         var newlist = Activator.CreateInstance(listType);
 
                         JsonData jsonData = stream.GetObject(field.Name);
+                        if (jsonData == null)
+                            continue;
                         for (int j = 0, jmax = jsonData.Count; j < jmax; j++) {
                             var obj2 = jsonData[j];
                             object newObj = DeserializeListElement(obj2, ItemType);
@@ -484,7 +489,7 @@ namespace fastJSON {
                         // Any other type is treated as a nested object and filled recursively with
                         // its own public fields.
                         JsonData jsonData = stream.GetObject(field.Name);
-                        {
+                        if (jsonData != null) {
                             var o = Activator.CreateInstance(field.FieldType);
                             DeserializeObject(o, jsonData, field.FieldType);
                             field.SetValue(obj, o);

@@ -127,6 +127,15 @@ namespace fastJSON.Tests {
             Assert.Equal(3, Assert.Single(t.Children).V);
             Assert.Equal("kept", t.Kept);
 
+            JsonData nulls = new JsonData();
+            nulls.Add("Names", null);
+            nulls.Add("Numbers", null);
+            nulls.Add("Child", null);
+            Target empty = nulls.ToObject<Target>();
+            Assert.Null(empty.Names);
+            Assert.Null(empty.Numbers);
+            Assert.Null(empty.Child);
+
             Assert.Equal(JSON.ToJSON(t), JSON.ToJSON(JsonData.ToObject<Target>(data)));
             Target existing = new Target();
             data.FillObject(existing);
