@@ -255,8 +255,7 @@ namespace fastJSON {
             object obj = GetValue(key);
             // Any JsonData passes, keyed or list; a missing key throws.
             if (obj is JsonData) {
-                JsonData res = obj as JsonData;
-                return res;
+                return obj as JsonData;
             }
             throw new InvalidDataException(string.Format("{0}-{1} : is Not array type", key, obj));
         }
@@ -269,8 +268,7 @@ namespace fastJSON {
             if (aData == null)
                 throw new System.ArgumentNullException("JsonData aData");
 
-            T obj = aData.ToObject<T>();
-            return obj;
+            return aData.ToObject<T>();
         }
         /// <summary>
         /// 转换为目标对象
@@ -369,16 +367,10 @@ namespace fastJSON {
             // four or JsonData, such as long, produce null.
             switch (dataType.ToString()) {
                 case "System.String":
-                    return (string)stream;
-
                 case "System.Single":
-                    return (float)stream;
-
                 case "System.Int32":
-                    return (int)stream;
-
                 case "System.Boolean":
-                    return (bool)stream;
+                    return stream;
 
             }
             if (stream is JsonData) {
