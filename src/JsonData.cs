@@ -354,12 +354,12 @@ namespace fastJSON {
             return origin.Clone();
         }
 
-        private static object DeserializeListElement(object stream, Type ContainType)
+        private static object DeserializeListElement(object item, Type ContainType)
         {
             // Add drops nulls, so list elements added through it are never null here.
-            Type dataType = stream.GetType();
+            Type dataType = item.GetType();
             if (dataType.IsEnum) {
-                int enumValue = (int)stream;
+                int enumValue = (int)item;
                 return Enum.Parse(dataType, enumValue.ToString());
             }
 
@@ -370,19 +370,19 @@ namespace fastJSON {
                 case "System.Single":
                 case "System.Int32":
                 case "System.Boolean":
-                    return stream;
+                    return item;
 
             }
-            if (stream is JsonData) {
+            if (item is JsonData) {
                 // ContainType needs a public parameterless constructor.
                 object newObj = Activator.CreateInstance(ContainType);
-                DeserializeObject(newObj, stream as JsonData, ContainType);
+                DeserializeObject(newObj, item as JsonData, ContainType);
                 return newObj;
             }
             return null;
         }
 
-        private static void DeserializeObject(object obj, JsonData stream, Type type)
+        private static void DeserializeObject(object obj, JsonData source, Type type)
         {
             // Only public fields are filled; properties are ignored, and fields with no matching
             // key keep their current value.
@@ -394,72 +394,72 @@ namespace fastJSON {
                         {
                             // A missing key skips the field, while a present value of the wrong
                             // type throws from the typed getter.
-                            if (!stream.ContainsKey(field.Name))
+                            if (!source.ContainsKey(field.Name))
                                 continue;
-                            string value = stream.GetString(field.Name);
+                            string value = source.GetString(field.Name);
                             field.SetValue(obj, value);
                         }
                         continue;
 
                     case "System.Single":
                         {
-                            if (!stream.ContainsKey(field.Name))
+                            if (!source.ContainsKey(field.Name))
                                 continue;
-                            float value = stream.GetFloat(field.Name);
+                            float value = source.GetFloat(field.Name);
                             field.SetValue(obj, value);
                         }
                         continue;
 
                     case "System.Int32":
                         {
-                            if (!stream.ContainsKey(field.Name))
+                            if (!source.ContainsKey(field.Name))
                                 continue;
-                            int value = stream.GetInt(field.Name);
+                            int value = source.GetInt(field.Name);
                             field.SetValue(obj, value);
                         }
                         continue;
 
                     case "System.Boolean":
                         {
-                            if (!stream.ContainsKey(field.Name))
+                            if (!source.ContainsKey(field.Name))
                                 continue;
-                            bool value = stream.GetBool(field.Name);
+                            bool value = source.GetBool(field.Name);
                             field.SetValue(obj, value);
                         }
                         continue;
                 }
 
                 // Remaining field types are handled only when the key exists.
-                if (stream.ContainsKey(field.Name)) {
+                if (source.ContainsKey(field.Name)) {
                     if (field.FieldType.IsEnum) {
                         // Enums are read as their name string, for example "Red", and Enum.Parse
                         // matches it case-sensitively.
-                        string enumName = stream.GetString(field.Name);
+                        string enumName = source.GetString(field.Name);
 
                         field.SetValue(obj, Enum.Parse(field.FieldType, enumName));
                     } else if (field.FieldType.IsGenericType) {
                         // Only the first generic argument is used and a List of it is always
                         // built, so the field type must accept a List of that item type.
                         Type ItemType = field.FieldType.GetGenericArguments()[0];
-                        Type ArrayType = typeof(List<>);
+                        Type listDefinition = typeof(List<>);
 
-                        Type listType = ArrayType.MakeGenericType(ItemType);
+                        Type listType = listDefinition.MakeGenericType(ItemType);
                         MethodInfo addMethod = listType.GetMethod("Add");
                         var newlist = Activator.CreateInstance(listType);
-                        JsonData jsonData = stream.GetObject(field.Name);
+                        JsonData jsonData = source.GetObject(field.Name);
                         if (jsonData == null)
                             continue;
                         for (int j = 0, jmax = jsonData.Count; j < jmax; j++) {
-                            var obj2 = jsonData[j];
-                            object newObj = DeserializeListElement(obj2, ItemType);
+                            var item = jsonData[j];
+                            object newObj = DeserializeListElement(item, ItemType);
                             addMethod.Invoke(newlist, new object[] { newObj });
                         }
                         field.SetValue(obj, newlist);
                     } else if (field.FieldType.IsArray) {
                         Type ItemType = field.FieldType.GetElementType();
-                        Type ArrayType = typeof(List<>);
+                        Type listDefinition = typeof(List<>);
 
-                        Type listType = ArrayType.MakeGenericType(ItemType);
+                        Type listType = listDefinition.MakeGenericType(ItemType);
                         MethodInfo addMethod = listType.GetMethod("Add");
                         // Items are collected in a typed List and turned into an array, giving an
                         // array of ItemType rather than of object.
@@ -467,12 +467,12 @@ namespace fastJSON {
 
                         var newlist = Activator.CreateInstance(listType);
 
-                        JsonData jsonData = stream.GetObject(field.Name);
+                        JsonData jsonData = source.GetObject(field.Name);
                         if (jsonData == null)
                             continue;
                         for (int j = 0, jmax = jsonData.Count; j < jmax; j++) {
-                            var obj2 = jsonData[j];
-                            object newObj = DeserializeListElement(obj2, ItemType);
+                            var item = jsonData[j];
+                            object newObj = DeserializeListElement(item, ItemType);
                             addMethod.Invoke(newlist, new object[] { newObj });
                         }
                         object data = toArr.Invoke(newlist, new object[] { });
@@ -480,7 +480,7 @@ namespace fastJSON {
                     } else {
                         // Any other type is treated as a nested object and filled recursively with
                         // its own public fields.
-                        JsonData jsonData = stream.GetObject(field.Name);
+                        JsonData jsonData = source.GetObject(field.Name);
                         if (jsonData != null) {
                             var o = Activator.CreateInstance(field.FieldType);
                             DeserializeObject(o, jsonData, field.FieldType);
